@@ -6,6 +6,7 @@ using System.Collections.Generic;
 /// the tracked list empties.
 /// </summary>
 public class EnemyManager : MonoBehaviour {
+    public enum Monster { normal = 0, respawnenemy = 1, eventmonster = 3 } // SpawnManager.SpawnType 과 값을 맞춘다.
 
     /// <summary>
     /// 생성되는 몬스터 들을 담을 부모

@@ -20,6 +20,8 @@ public class OpeningScene : MonoBehaviour
         SoundMng.GetIns.Load();
         Table_String.Getins.Load();
         Table_Shop.Getins.Load();
+        // 인앱스토어는 상점 상품코드로 한번 초기화한다
+        IABManager.Getins.OnInit(Table_Shop.Getins.GetProductIds());
         Table_Stage.Getins.Load();
         Table_Char.Getins.Load();
         Table_Level.Getins.Load();

@@ -385,6 +385,12 @@ public class UserData : SingletonMono<UserData>
         string resourcepath = resourceDataPath + "samsingidata_empty.json";
         // dataPath 에 파일이 없다면 LocalData/ 에 있는 파일을 복사한다
         gamedataReg = new JsonRegistry(filePath, resourcepath, true);
+
+        // 계정 정보는 세이브를 읽을 때 만든다 (UI_Option.UpdateJsonData 가 채운다)
+        LobbyMain.m_pAcount = new CAcount();
+        LobbyMain.m_pAcount.pDicChar = new System.Collections.Generic.Dictionary<int, CharterIndexData>();
+        LobbyMain.m_pAcount.mapkeycount = new System.Collections.Generic.List<int>();
+        LobbyMain.m_pAcount.BuyItem = new System.Collections.Generic.List<int>();
     }
 
     public JFxData gameData { get { return gamedataReg.jfxdata; } }

@@ -1003,7 +1003,7 @@ public class UI_Option : MonoBehaviour
         }
         SingletonMono<UserData>.Instance.gameData.Dic("UserInven").AddList("mapkeycount", tempKeyLisr);
 
-        SingletonMono<UserData>.Instance.gameData.Dic("UserInfo").AddStr("characternames", LobbyMain.m_pAcount.pGiftTime.ToString());
+        SingletonMono<UserData>.Instance.gameData.Dic("UserInfo").AddStr("dailyrewardtime", LobbyMain.m_pAcount.pGiftTime.ToString());
     }
 
     public void LoadSelectMapData()

@@ -50,10 +50,10 @@ namespace UnityEngine
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
             RunStarts();
-            foreach (Behaviour b in LiveBehaviours()) Send(b, "FixedUpdate");
+            foreach (Behaviour b in LiveBehaviours()) if (b.isActiveAndEnabled && !b.m_Destroyed) Send(b, "FixedUpdate");
             CheckTriggers();
             RunStarts();
-            foreach (Behaviour b in LiveBehaviours()) Send(b, "Update");
+            foreach (Behaviour b in LiveBehaviours()) if (b.isActiveAndEnabled && !b.m_Destroyed) Send(b, "Update");
             RunCoroutines();
             AdvanceLoads();
             if (s_PendingScene != null) { string s = s_PendingScene; s_PendingScene = null; LoadNow(s, SceneManagement.LoadSceneMode.Single); }

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// 레벨 테이블, 레벨을 키로.
+/// </summary>
+public class Table_Level
+{
+    private static Table_Level instance = null;
+    public static Table_Level Getins
+    {
+        get
+        {
+            if (instance == null)
+                instance = new Table_Level();
+            return instance;
+        }
+    }
+
+    public Dictionary<int, TableData_Level> pDic = new Dictionary<int, TableData_Level>();
+
+    public void Load()
+    {
+        pDic.Clear();
+
+        GameTable gameTable = new GameTable();
+        SingletonMono<UserData>.Instance.LoadGameTable("level", gameTable);
+
+        for (int i = 0; i < gameTable.table.Count; ++i)
+        {
+            TableData_Level data = gameTable.GetRowData<TableData_Level>(i);
+            pDic[data.Level] = data;
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// 스테이지 테이블, 맵 번호(map001 -> 1)를 키로.
+/// </summary>
+public class Table_Stage
+{
+    private static Table_Stage instance = null;
+    public static Table_Stage Getins
+    {
+        get
+        {
+            if (instance == null)
+                instance = new Table_Stage();
+            return instance;
+        }
+    }
+
+    public Dictionary<int, TableData_Stage> pdic = new Dictionary<int, TableData_Stage>();
+
+    public void Load()
+    {
+        pdic.Clear();
+
+        GameTable gameTable = new GameTable();
+        SingletonMono<UserData>.Instance.LoadGameTable("stage", gameTable);
+
+        for (int i = 0; i < gameTable.table.Count; ++i)
+        {
+            TableData_Stage data = gameTable.GetRowData<TableData_Stage>(i);
+            pdic[data.ID] = data;
+        }
+    }
+}
