@@ -110,6 +110,9 @@ public class PlayerControl : MonoBehaviour {
 
     static Quaternion DirectionRotation(Vector3 dir)
     {
+        // 화면(x-y) 평면으로 날면 z 축 회전, 바닥(x-z) 평면이면 y 축 회전.
+        if (Mathf.Abs(dir.y) > Mathf.Abs(dir.z))
+            return Quaternion.Euler(0f, 0f, -Mathf.Atan2(dir.x, dir.y) * 180f / Mathf.PI);
         return Quaternion.Euler(0f, Mathf.Atan2(dir.x, dir.z) * 180f / Mathf.PI, 0f);
     }
 
