@@ -35,6 +35,7 @@ public static class Scenes
             Kit.Label(go.transform, "Root/Decription");
             return go;
         });
+        InGameScene.Register();
     }
 
     static GameObject Root(string name)

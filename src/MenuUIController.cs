@@ -208,6 +208,7 @@ public class MenuUIController : MonoBehaviour {
     IEnumerator TimeOutMapae(float waitTime, PlayerManager manager) {
         // 일정시간이 지나면 효과 비활성.
         yield return new WaitForSeconds(waitTime);
+        useMapaeItem = false;
 
         // 버튼 활성화.
         mapaeSprite.GetComponent<UISprite>().color = Color.white;

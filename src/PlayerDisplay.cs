@@ -23,6 +23,9 @@ public class PlayerDisplay : MonoBehaviour {
 
     public void AttachEffect(Transform effectPrefab)
     {
+        // 같은 이펙트는 하나만 (전체 버프가 개별 버프의 해제 타이머를 멈추므로 두 번 붙이면 하나가 남는다).
+        if (m_Effects != null && m_Effects.Exists(e => e.Key.Equals(effectPrefab.name)))
+            return;
         Transform effect = SpawnManager.Spawn("3DEffectpool", effectPrefab.name, transform);
         if (effect == null)
             return;
