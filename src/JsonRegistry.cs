@@ -17,21 +17,7 @@ public class JsonRegistry
     {
         m_sFullPath = Path.Combine(Application.persistentDataPath, filePath);
 
-        string text = "{}";
-        if (File.Exists(m_sFullPath))
-        {
-            text = File.ReadAllText(m_sFullPath);
-        }
-        else if (copyTemplate)
-        {
-            // Resources 경로에는 확장자가 없다.
-            TextAsset asset = Resources.Load<TextAsset>(Path.ChangeExtension(resourcePath, null));
-            if (asset != null)
-                text = asset.text;
-            else
-                Debug.LogError("JsonRegistry: no template " + resourcePath);
-            File.WriteAllText(m_sFullPath, text);
-        }
+        string text = Registry.ReadOrCopyTemplate(m_sFullPath, resourcePath);
 
         // 날짜 모양의 문자열도 문자열 그대로 둔다.
         using (JsonTextReader reader = new JsonTextReader(new StringReader(text)))

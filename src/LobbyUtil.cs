@@ -13,24 +13,12 @@ public static class LobbyUtil
     /// <param name="_param"> 함수의 첫번째 인자 (null 이면 함수의 기본값이 넘어간다) </param>
     public static void SetBtnEvent(GameObject _btn, EventDelegate _event, GameObject _param)
     {
-        if (_btn == null || _event == null)
-            return;
-
         UIButton btn = _btn.GetComponent<UIButton>();
         if (btn == null)
             btn = _btn.AddComponent<UIButton>();
 
-        if (_param != null && _event.parameters != null && _event.parameters.Length > 0)
-        {
-            EventDelegate.Parameter parameter = _event.parameters[0];
-            if (parameter == null)
-            {
-                parameter = new EventDelegate.Parameter();
-                parameter.expectedType = typeof(GameObject);
-                _event.parameters[0] = parameter;
-            }
-            parameter.obj = _param;
-        }
+        if (_param != null)
+            _event.parameters[0].obj = _param;
 
         EventDelegate.Set(btn.onClick, _event);
     }

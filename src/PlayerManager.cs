@@ -26,10 +26,6 @@ public class PlayerManager : MonoBehaviour {
         JFxData userInfo = UserData.Instance.gameData.Dic("UserInfo");
         JFxData userInven = UserData.Instance.gameData.Dic("UserInven");
 
-        // 오프닝을 거치지 않고 인게임을 바로 시작한 경우
-        if (Table_Char.Getins.pList.Count == 0)
-            Table_Char.Getins.Load();
-
         int index = 0;
         foreach (TableData_Char data in Table_Char.Getins.pList.Values)
         {

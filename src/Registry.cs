@@ -15,21 +15,7 @@ public class Registry
     {
         m_sFullPath = Path.Combine(Application.persistentDataPath, filePath);
 
-        string text = string.Empty;
-        if (File.Exists(m_sFullPath))
-        {
-            text = File.ReadAllText(m_sFullPath);
-        }
-        else if (copyTemplate)
-        {
-            // Resources 경로에는 확장자가 없다.
-            TextAsset asset = Resources.Load<TextAsset>(Path.ChangeExtension(resourcePath, null));
-            if (asset != null)
-                text = asset.text;
-            else
-                Debug.LogError("Registry: no template " + resourcePath);
-            File.WriteAllText(m_sFullPath, text);
-        }
+        string text = ReadOrCopyTemplate(m_sFullPath, resourcePath);
 
         Dictionary<string, string> section = null;
         foreach (string raw in text.Split('\n'))
@@ -108,5 +94,18 @@ public class Registry
             }
         }
         File.WriteAllText(m_sFullPath, sb.ToString());
+    }
+
+    /// <summary>
+    /// dataPath 의 파일을 읽는다. 없으면 Resources 의 템플릿을 복사한다 (Resources 경로에는 확장자가 없다).
+    /// </summary>
+    public static string ReadOrCopyTemplate(string fullPath, string resourcePath)
+    {
+        if (File.Exists(fullPath))
+            return File.ReadAllText(fullPath);
+
+        string text = Resources.Load<TextAsset>(Path.ChangeExtension(resourcePath, null)).text;
+        File.WriteAllText(fullPath, text);
+        return text;
     }
 }

@@ -18,7 +18,6 @@ public class SoundMng : MonoBehaviour
 
     private AudioClip[] m_BGMClips = new AudioClip[BGM_COUNT];
     private AudioClip[] m_SFXClips = new AudioClip[SFX_COUNT];
-    private bool m_bLoad = false;
 
     private static SoundMng instance = null;
 
@@ -44,15 +43,8 @@ public class SoundMng : MonoBehaviour
 
     void Awake()
     {
-        CreateSources();
-    }
-
-    private void CreateSources()
-    {
-        if (m_BGMSource == null)
-            m_BGMSource = gameObject.AddComponent<AudioSource>();
-        if (m_SFXSource == null)
-            m_SFXSource = gameObject.AddComponent<AudioSource>();
+        m_BGMSource = gameObject.AddComponent<AudioSource>();
+        m_SFXSource = gameObject.AddComponent<AudioSource>();
     }
 
     /// <summary>
@@ -65,22 +57,10 @@ public class SoundMng : MonoBehaviour
 
         for (int i = 0; i < SFX_COUNT; ++i)
             m_SFXClips[i] = Resources.Load<AudioClip>("Sound/SFX/sfx_" + i);
-
-        m_bLoad = true;
     }
 
     public void PlayBGM(int index, bool loop = true)
     {
-        if (m_bLoad == false)
-            Load();
-        CreateSources();
-
-        if (index < 0 || index >= BGM_COUNT)
-        {
-            Debug.Log("PlayBGM : wrong index " + index);
-            return;
-        }
-
         m_BGMSource.Stop();
         m_BGMSource.clip = m_BGMClips[index];
         m_BGMSource.loop = loop;
@@ -90,22 +70,11 @@ public class SoundMng : MonoBehaviour
 
     public void StopBGM()
     {
-        CreateSources();
         m_BGMSource.Stop();
     }
 
     public void PlaySFX(int index)
     {
-        if (m_bLoad == false)
-            Load();
-        CreateSources();
-
-        if (index < 0 || index >= SFX_COUNT)
-        {
-            Debug.Log("PlaySFX : wrong index " + index);
-            return;
-        }
-
         m_SFXSource.PlayOneShot(m_SFXClips[index]);
     }
 
@@ -116,13 +85,11 @@ public class SoundMng : MonoBehaviour
 
     public void MuteBGM(bool mute)
     {
-        CreateSources();
         m_BGMSource.mute = mute;
     }
 
     public void MuteSFX(bool mute)
     {
-        CreateSources();
         m_SFXSource.mute = mute;
     }
 }

@@ -46,20 +46,7 @@ public static class SpawnManager
             return instance;
         }
 
-        string folder;
-        if (!m_PoolPaths.TryGetValue(poolName, out folder))
-        {
-            Debug.LogError("SpawnManager : unknown pool " + poolName);
-            return null;
-        }
-
-        GameObject prefab = Resources.Load(folder + prefabName) as GameObject;
-        if (prefab == null)
-        {
-            Debug.LogError("SpawnManager : no prefab " + folder + prefabName);
-            return null;
-        }
-
+        GameObject prefab = Resources.Load(m_PoolPaths[poolName] + prefabName) as GameObject;
         GameObject obj = Object.Instantiate(prefab);
         // 유니티의 프리팹 이름(파일 이름) + "(Clone)"
         obj.name = prefabName + "(Clone)";

@@ -944,6 +944,7 @@ public class UI_Option : MonoBehaviour
         Debug.Log((eString_Trancelate)int.Parse(_obj.name));
         LobbyMain.eTrancelate = (eString_Trancelate)System.Enum.Parse(typeof(eString_Trancelate), ((eString_Trancelate)int.Parse(_obj.name)).ToString());
         SingletonMono<UserData>.Instance.gameData.Dic("ini").AddStr("language", LobbyMain.eTrancelate.ToString());
+        SingletonMono<UserData>.Instance.SaveGameData();
         Destroy(_obj);
         // 언어설정은 처음부터 해야 되므로 로딩 신에서 시작합니다.
         SingletonMono<SceneSwitchManager>.Instance.StartLoadScene("00.GameManagers");
@@ -1466,7 +1467,8 @@ public class UI_Option : MonoBehaviour
                             ListenerList.Add(Temp2.AddComponent<UIEventListener>());
                         }
 
-                        ScrollView.AddComponent<Spring_Controller>().Init(ListenerList, DragBookPage, _Page,0);                       
+                        Spring_Controller bookSpring = ScrollView.GetComponent<Spring_Controller>() ?? ScrollView.AddComponent<Spring_Controller>();
+                        bookSpring.Init(ListenerList, DragBookPage, _Page,0);                       
                         Temp.transform.FindChild("Root").localPosition = new Vector3(-m_pBookSpotList[m_pBookSpotList.Count-1].transform.localPosition.x / 2, -486, 0);
                     }
                     break;
