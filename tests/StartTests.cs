@@ -172,7 +172,7 @@ public class StartTests : GameTest
         Shader old = material.shader;
         GameObject model = new GameObject("Model");
         new GameObject("Mesh").transform.parent = model.transform;
-        model.transform.GetChild(0).gameObject.AddComponent<Renderer>().materials = new[] { material };
+        model.transform.FindChild("Mesh").gameObject.AddComponent<Renderer>().materials = new[] { material };
         u.ReAssignShader(model);
         Assert.NotSame(old, material.shader);
         Assert.Equal("Mobile/Diffuse", material.shader.name);

@@ -62,7 +62,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Host.Log(message == null ? "Null" : message.ToString(), false); }
-        public static void LogWarning(object message) { Host.Log("Warning: " + message, false); }
         public static void LogError(object message) { Host.Log("Error: " + message, true); }
     }
 
