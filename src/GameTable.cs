@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
-using UnityEngine;
 
 /// <summary>
 /// CSV 테이블. fieldNames[0] 이 컬럼 이름, table 이 데이터 줄.
@@ -18,11 +17,6 @@ public class GameTable
         get
         {
             int index = fieldNames[0].IndexOf(field);
-            if (index < 0 || index >= table[row].Count)
-            {
-                Debug.LogError("GameTable: no field " + field);
-                return string.Empty;
-            }
             return table[row][index];
         }
     }
@@ -45,9 +39,6 @@ public class GameTable
         T data = new T();
         foreach (FieldInfo info in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
-            if (!fieldNames[0].Contains(info.Name))
-                continue;
-
             string value = this[row, info.Name];
             if (info.FieldType.IsEnum)
                 info.SetValue(data, System.Enum.Parse(info.FieldType, value));

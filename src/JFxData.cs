@@ -32,7 +32,7 @@ public class JFxData
     public string Str(string key)
     {
         JValue value = m_pObject[key] as JValue;
-        if (value == null || value.Value == null)
+        if (value == null)
             return string.Empty;
         return System.Convert.ToString(value.Value, System.Globalization.CultureInfo.InvariantCulture);
     }
@@ -43,13 +43,11 @@ public class JFxData
     }
 
     /// <summary>
-    /// 문자열 배열. 키가 없으면 빈 배열.
+    /// 문자열 배열.
     /// </summary>
     public string[] List(string key)
     {
         JArray array = m_pObject[key] as JArray;
-        if (array == null)
-            return new string[0];
 
         string[] result = new string[array.Count];
         for (int i = 0; i < array.Count; ++i)

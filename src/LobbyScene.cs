@@ -17,7 +17,6 @@ public class LobbyScene : MonoBehaviour
     /// </summary>
     public void ActiveMainPanel(bool _active)
     {
-        if (m_objMainPanel != null)
-            m_objMainPanel.SetActive(_active);
+        m_objMainPanel.SetActive(_active);
     }
 }

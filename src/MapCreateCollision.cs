@@ -23,13 +23,10 @@ public class MapCreateCollision : MonoBehaviour {
     public void EnableObject(bool enable)
     {
         BoxCollider coll = GetComponent<BoxCollider>();
-        if (coll == null)
-            coll = gameObject.AddComponent<BoxCollider>();
         coll.isTrigger = true;
         coll.enabled = enable;
 
-        if (ghostSprite != null)
-            ghostSprite.gameObject.SetActive(enable);
+        ghostSprite.gameObject.SetActive(enable);
     }
 
     void OnTriggerEnter(Collider other)
@@ -39,8 +36,7 @@ public class MapCreateCollision : MonoBehaviour {
             return;
 
         m_bTriggered = true;
-        if (ghostSprite != null)
-            ghostSprite.gameObject.SetActive(false);
+        ghostSprite.gameObject.SetActive(false);
 
         Debug.Log(name + " : create " + createCount + " monsters every " + createTime + "s");
         StartCoroutine(CreateMonsters());
@@ -52,8 +48,7 @@ public class MapCreateCollision : MonoBehaviour {
         for (int i = 0; i < createCount; i++)
         {
             yield return new WaitForSeconds(createTime);
-            Vector3 position = spawnPos != null ? spawnPos.position : transform.position;
-            manager.CreateMonster(createPrefabs.name, position);
+            manager.CreateMonster(createPrefabs.name, spawnPos.position);
         }
     }
 }

@@ -50,8 +50,7 @@ public class MonsterControl : MonoBehaviour {
         AddExp(data.exp);
 
         Debug.Log(name + " dead");
-        if (m_OnRemove != null)
-            m_OnRemove(transform);
+        m_OnRemove(transform);
     }
 
     /// <summary>
@@ -64,8 +63,7 @@ public class MonsterControl : MonoBehaviour {
         int currentExp = int.Parse(userInfo.Str("currentexp")) + exp;
         int startLevel = level;
 
-        while (level < LobbyMain.m_iMaxLevel && Table_Level.Getins.pDic.ContainsKey(level)
-            && currentExp >= Table_Level.Getins.pDic[level].Exp)
+        while (level < LobbyMain.m_iMaxLevel && currentExp >= Table_Level.Getins.pDic[level].Exp)
         {
             currentExp -= Table_Level.Getins.pDic[level].Exp;
             level++;
@@ -92,9 +90,7 @@ public class MonsterControl : MonoBehaviour {
         if (data.shield)
         {
             data.shield = false;
-            MonsterDisplay display = GetComponent<MonsterDisplay>();
-            if (display != null && display.shieldFx != null)
-                display.shieldFx.SetActive(false);
+            GetComponent<MonsterDisplay>().shieldFx.SetActive(false);
             return;
         }
 

@@ -13,14 +13,11 @@ public class MonsterDisplay : MonoBehaviour {
 
     private UILabel m_HPLabel;
     private MonsterData m_Data;
-    // 프리팹 복제 때 리스트를 같이 쓰지 않도록 인스턴스에서 만든다.
-    private List<Transform> m_Effects = null;
+    private List<Transform> m_Effects = new List<Transform>();
 
     public void Create(Transform ui3dManager)
     {
         m_Data = GetComponent<MonsterData>();
-        if (m_Effects == null)
-            m_Effects = new List<Transform>();
 
         // 풀에서 다시 꺼낸 몬스터에 지난번 이펙트가 남아 있으면 정리.
         if (detachAllEffect)
@@ -43,8 +40,6 @@ public class MonsterDisplay : MonoBehaviour {
 
     void RefreshHP()
     {
-        if (m_HPLabel == null || m_Data == null)
-            return;
         m_HPLabel.text = m_Data.m_CurrentHP + "/" + m_Data.m_MaxHP;
         m_HPLabel.transform.position = transform.position;
     }
@@ -52,22 +47,15 @@ public class MonsterDisplay : MonoBehaviour {
     public void AttachEffect(Transform effectPrefab)
     {
         Transform effect = SpawnManager.Spawn("3DEffectpool", effectPrefab.name, transform);
-        if (effect == null)
-            return;
         effect.localPosition = Vector3.zero;
-        if (m_Effects == null)
-            m_Effects = new List<Transform>();
         m_Effects.Add(effect);
     }
 
     void DetachAllEffect()
     {
-        if (m_Effects != null)
-        {
-            for (int i = 0; i < m_Effects.Count; i++)
-                SpawnManager.Despawn("3DEffectpool", m_Effects[i]);
-            m_Effects.Clear();
-        }
+        for (int i = 0; i < m_Effects.Count; i++)
+            SpawnManager.Despawn("3DEffectpool", m_Effects[i]);
+        m_Effects.Clear();
         detachAllEffect = false;
     }
 

@@ -35,8 +35,7 @@ public class PlayerControl : MonoBehaviour {
 
     public void DymmySetActive(bool active)
     {
-        if (m_Dummy != null)
-            m_Dummy.SetActive(active);
+        m_Dummy.SetActive(active);
     }
 
     public void OnTouchBegan()
@@ -49,7 +48,7 @@ public class PlayerControl : MonoBehaviour {
 
     public void OnTouchMove()
     {
-        if (!m_bTouch || m_bFly)
+        if (!m_bTouch)
             return;
         Aim();
     }
@@ -60,17 +59,12 @@ public class PlayerControl : MonoBehaviour {
             return;
         m_bTouch = false;
         DymmySetActive(false);
-        if (m_bFly)
-            return;
 
         Aim();
-        if (m_Direction.magnitude <= 0f)
-            return;
 
         // 대기 위치를 떠나 PlayerManager 아래로 (월드 위치 유지).
         Vector3 worldPos = transform.position;
-        if (m_Manager != null)
-            transform.parent = m_Manager.transform;
+        transform.parent = m_Manager.transform;
         transform.position = worldPos;
 
         m_bFly = true;
@@ -79,11 +73,8 @@ public class PlayerControl : MonoBehaviour {
 
     void Aim()
     {
-        Vector3 diff = m_DragPosition - transform.position;
-        m_Direction = diff.magnitude > 0f ? diff.normalized : Vector3.zero;
-
-        if (m_Dummy != null && m_Direction.magnitude > 0f)
-            m_Dummy.transform.localRotation = DirectionRotation(m_Direction);
+        m_Direction = (m_DragPosition - transform.position).normalized;
+        m_Dummy.transform.localRotation = DirectionRotation(m_Direction);
     }
 
     void Update()
@@ -104,7 +95,7 @@ public class PlayerControl : MonoBehaviour {
     /// </summary>
     public void UpdateModelDirection()
     {
-        if (m_Model != null && m_Direction.magnitude > 0f)
+        if (m_Direction.magnitude > 0f)
             m_Model.localRotation = DirectionRotation(m_Direction);
     }
 

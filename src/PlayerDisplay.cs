@@ -10,7 +10,7 @@ public class PlayerDisplay : MonoBehaviour {
     public ModelState m_ModelState = ModelState.Normal;
 
     // 붙인 이펙트 (프리팹 이름, 인스턴스)
-    private List<KeyValuePair<string, Transform>> m_Effects = null;
+    private List<KeyValuePair<string, Transform>> m_Effects = new List<KeyValuePair<string, Transform>>();
 
     /// <summary>
     /// 각성 모양으로 바꾼다 (모델은 빈 자리표시라 상태만 기록).
@@ -24,21 +24,15 @@ public class PlayerDisplay : MonoBehaviour {
     public void AttachEffect(Transform effectPrefab)
     {
         // 같은 이펙트는 하나만 (전체 버프가 개별 버프의 해제 타이머를 멈추므로 두 번 붙이면 하나가 남는다).
-        if (m_Effects != null && m_Effects.Exists(e => e.Key.Equals(effectPrefab.name)))
+        if (m_Effects.Exists(e => e.Key.Equals(effectPrefab.name)))
             return;
         Transform effect = SpawnManager.Spawn("3DEffectpool", effectPrefab.name, transform);
-        if (effect == null)
-            return;
         effect.localPosition = Vector3.zero;
-        if (m_Effects == null)
-            m_Effects = new List<KeyValuePair<string, Transform>>();
         m_Effects.Add(new KeyValuePair<string, Transform>(effectPrefab.name, effect));
     }
 
     public void DetachEffect(Transform effectPrefab)
     {
-        if (m_Effects == null)
-            return;
         for (int i = 0; i < m_Effects.Count; i++)
         {
             if (m_Effects[i].Key.Equals(effectPrefab.name))

@@ -31,8 +31,6 @@ public class PlayerManager : MonoBehaviour {
         {
             if (!data.PlayerType.Equals("PLAYER"))
                 continue;
-            if (index >= waitPositions.Count)
-                break;
 
             GameObject player = new GameObject(data.JsonIndex);
             player.transform.parent = waitPositions[index];
@@ -53,18 +51,14 @@ public class PlayerManager : MonoBehaviour {
 
             // 모델 (아머별)
             string modelPath = "GamePrefabs/Models/Players/" + data.JsonIndex + userInven.Str("armor");
-            GameObject modelPrefab = Resources.Load(modelPath) as GameObject;
-            GameObject model = modelPrefab != null ? Instantiate(modelPrefab) : new GameObject(data.JsonIndex + userInven.Str("armor"));
+            GameObject model = Instantiate(Resources.Load(modelPath) as GameObject);
             model.transform.parent = player.transform;
             model.transform.localPosition = Vector3.zero;
 
             // 데미지: Player/<JsonIndex><weapon> 테이블의 현재 레벨 줄
             GameTable playerTable = new GameTable();
             UserData.Instance.LoadGameTable("Player/" + data.JsonIndex + userInven.Str("weapon"), playerTable, userInfo.Str("level"));
-            if (playerTable.table.Count > 0)
-                control.damage = int.Parse(playerTable["damage"]);
-            else
-                Debug.LogError("PlayerManager : no player table row for " + data.JsonIndex + " level " + userInfo.Str("level"));
+            control.damage = int.Parse(playerTable["damage"]);
 
             control.m_Dummy = dummy;
             control.m_Model = model.transform;
@@ -109,8 +103,6 @@ public class PlayerManager : MonoBehaviour {
     /// </summary>
     public void SetParentCreateWaitPosition(Transform parent, int index)
     {
-        if (index < 0 || index >= m_Controls.Count || index >= waitPositions.Count)
-            return;
         m_Controls[index].transform.parent = waitPositions[index];
     }
 
@@ -133,13 +125,11 @@ public class PlayerManager : MonoBehaviour {
 
     public void AttachPlayerEffect(int index, Transform effectPrefab)
     {
-        if (index >= 0 && index < m_Displays.Count)
-            m_Displays[index].AttachEffect(effectPrefab);
+        m_Displays[index].AttachEffect(effectPrefab);
     }
 
     public void DetachPlayerEffect(int index, Transform effectPrefab)
     {
-        if (index >= 0 && index < m_Displays.Count)
-            m_Displays[index].DetachEffect(effectPrefab);
+        m_Displays[index].DetachEffect(effectPrefab);
     }
 }

@@ -63,14 +63,10 @@ public static class SpawnManager
 
     public static void Despawn(string poolName, Transform instance)
     {
-        if (instance == null)
-            return;
-
         instance.gameObject.SetActive(false);
 
         List<Transform> despawned = GetList(poolName, PrefabName(instance.name));
-        if (!despawned.Contains(instance))
-            despawned.Add(instance);
+        despawned.Add(instance);
     }
 
     static List<Transform> GetList(string poolName, string prefabName)

@@ -62,8 +62,7 @@ public class Table_Shop
             else
                 id = item.PlayStoreId;
 
-            if (id != string.Empty)
-                list.Add(id);
+            list.Add(id);
         }
         return list;
     }

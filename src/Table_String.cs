@@ -34,9 +34,6 @@ public class Table_String
 
     public string GetString(int id)
     {
-        string str;
-        if (m_pDic.TryGetValue(id, out str))
-            return str;
-        return string.Empty;
+        return m_pDic[id];
     }
 }

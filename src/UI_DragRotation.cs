@@ -16,18 +16,13 @@ public class UI_DragRotation : MonoBehaviour
     {
         m_objTarget = _target;
         m_fAngle = _v.y;
-        if (m_objTarget != null)
-            m_objTarget.transform.localRotation = Quaternion.Euler(_v);
+        m_objTarget.transform.localRotation = Quaternion.Euler(_v);
 
-        if (_dragArea != null)
-            UIEventListener.Get(_dragArea).onDrag = OnDragArea;
+        UIEventListener.Get(_dragArea).onDrag = OnDragArea;
     }
 
     void OnDragArea(GameObject _go, Vector2 _delta)
     {
-        if (m_objTarget == null)
-            return;
-
         m_fAngle += -_delta.x * ROTATE_SPEED;
         m_objTarget.transform.localRotation = Quaternion.Euler(0, m_fAngle, 0);
         Debug.Log("DragRotation : " + m_fAngle);

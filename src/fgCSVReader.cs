@@ -11,11 +11,6 @@ public class fgCSVReader
     {
         List<List<string>> rows = new List<List<string>>();
         TextAsset asset = Resources.Load<TextAsset>(path);
-        if (asset == null)
-        {
-            Debug.LogError("fgCSVReader: no table " + path);
-            return rows;
-        }
 
         foreach (string line in asset.text.Split('\n'))
         {
