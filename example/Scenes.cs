@@ -161,7 +161,10 @@ public static class Scenes
     {
         LoadScene load = Root("LoadScene").AddComponent<LoadScene>();
         Kit.Label(load.transform, "Label", "Loading...");
-        load.gameObject.AddComponent<DontDestroyRegister>();
+        // The register keeps its listed object (a tip label) into the lobby.
+        GameObject tip = Root("LoadingTip");
+        Kit.Label(tip.transform, "Label", "Tip: launch through the boxes");
+        load.gameObject.AddComponent<DontDestroyRegister>().destroyList.Add(tip.transform);
         load.destroyRegister = load.transform;
         load.scenename = "02.01.lobby";
     }

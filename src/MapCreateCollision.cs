@@ -31,8 +31,9 @@ public class MapCreateCollision : MonoBehaviour {
 
     void OnTriggerEnter(Collider other)
     {
-        // 플레이어만, 한 번만.
-        if (m_bTriggered || other.GetComponent<PlayerControl>() == null)
+        // 날아가는 플레이어만, 한 번만.
+        PlayerControl player = other.GetComponent<PlayerControl>();
+        if (m_bTriggered || player == null || !player.IsFly)
             return;
 
         m_bTriggered = true;

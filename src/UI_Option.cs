@@ -1467,7 +1467,9 @@ public class UI_Option : MonoBehaviour
                             ListenerList.Add(Temp2.AddComponent<UIEventListener>());
                         }
 
-                        Spring_Controller bookSpring = ScrollView.GetComponent<Spring_Controller>() ?? ScrollView.AddComponent<Spring_Controller>();
+                        Spring_Controller bookSpring = ScrollView.GetComponent<Spring_Controller>();
+                        if (bookSpring == null)
+                            bookSpring = ScrollView.AddComponent<Spring_Controller>();
                         bookSpring.Init(ListenerList, DragBookPage, _Page,0);                       
                         Temp.transform.FindChild("Root").localPosition = new Vector3(-m_pBookSpotList[m_pBookSpotList.Count-1].transform.localPosition.x / 2, -486, 0);
                     }

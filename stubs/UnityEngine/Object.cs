@@ -36,7 +36,8 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.m_Keep = true;
+            // As in Unity, only a root object is kept.
+            if (go != null && go.transform.parent == null) go.m_Keep = true;
         }
         public static T FindObjectOfType<T>() where T : Object
         {
