@@ -221,6 +221,8 @@ public class InGameTests : InGameTest
         Assert.Equal(new[] { "3", "11" }, new[] { Info("level"), Info("currentexp") });  // 12 x 3 exp
         Assert.True(Shown(M + "LevelUp"));
         Assert.True(Shown(M + "GameClear"));
+        Do("click " + M + "GameClear/button");
+        Assert.True(RunUntil(() => Scene == "02.01.lobby", 1));
     }
 
     [Fact]
@@ -278,6 +280,10 @@ public class InGameTests : InGameTest
         Assert.True(RunUntil(() => Shown(Q + "Icon"), 2));
         Assert.Equal(new[] { "0/1", "열쇠 1개 모으기" }, new[] { Text(Q + "Icon/Count"), Text(Q + "Icon/Description") });
         Assert.Equal(new[] { "2", "2" }, new[] { Saved("InGame").Dic("QuestQueue").Str("nextquestindex"), Saved("InGame").Dic("QuestQueue").Str("loopindex") });
+        GameEventController.Instance.AddMonster(1);  // a respawn monster carries a map key
+        Kill(Assert.Single(Monsters("respawnenemy")));
+        Assert.False(Shown(Q + "Icon"));
+        Assert.Equal("12", Money("beadcount"));
     }
 
     [Fact]
@@ -299,17 +305,22 @@ public class InGameTests : InGameTest
     }
 
     [Fact]
-    public void Quest_EventMonsterQuestSpawnsTenEventMonsters()
+    public void Quest_EventMonsterQuestSpawnsTenEventMonsters_EachKillCounts()
     {
         SavedQuest("2", "0", 10);
         ToInGame();
         Assert.True(RunUntil(() => Monsters("eventmonster").Length == 10, 201));
         Do("wait 25");
         Assert.Equal(10, Monsters("eventmonster").Length);
+        Do("click " + M + "sotangSprite");  // kills the field one a step
+        Assert.True(RunUntil(() => Text(Q + "Icon/Count") != "0/2", 2));
+        Assert.Equal(new[] { "1/2", "1" }, new[] { Text(Q + "Icon/Count"), Saved("InGame").Dic("Quest").Str("questcount") });
+        Assert.True(RunUntil(() => Shown(Q + "Popup"), 1));
+        Assert.Equal("13", Money("beadcount"));
     }
 
     [Fact]
-    public void Buff_SpendsOneGreysOutBuffsItsPlayerForTwentySeconds_WithNoStockOpensTheItemShop()
+    public void Buff_SpendsOneGreysOutBuffsItsPlayerForTwentySeconds_WithNoStockOpensTheItemShop_ThePurchaseKeepsKillExp()
     {
         const string CHOSUN = M + "Buff/chosunButton";
         ToInGame();
@@ -327,12 +338,14 @@ public class InGameTests : InGameTest
         Do("wait 0.5");
         Assert.Equal(Color.white, Tint(CHOSUN + "/buffSprite"));
         Assert.False(Active(Player(0), "BuffEffect(Clone)"));
+        Kill(Monsters()[0]);  // two on its path: 6 exp
 
         Do("click " + CHOSUN);
         Assert.True(Shown("UI_Option/UI_PopupOption/Scroll View/601"));
         Do("click UI_Option/UI_PopupOption/Scroll View/601", "click 601/Item/OkBtn", "click UI_Option/UI_PopupOption/OpenShopLists/cancelButton");
         Assert.False(Shown("UI_Option/UI_PopupOption"));
         Assert.False(Shown(CHOSUN + "/emptySprite"));
+        Assert.Equal(new[] { "1", "6" }, new[] { Info("level"), Info("currentexp") });  // the kill's exp survives the purchase
     }
 
     [Fact]

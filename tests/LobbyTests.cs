@@ -165,6 +165,7 @@ public class LobbyTests : GameTest
         Do("click " + LANG + "4", "click 4/Item/OkBtn");
         Assert.Equal("ENGLISH", Save("ini").Str("language"));
         Assert.True(RunUntil(() => Scene == "00.GameManagers" && Time.timeScale == 1f));
+        Boot();  // restarted before the lobby: the language comes from the file
         ToLobby();
         Assert.Equal("UI_LOGO_EN", SpriteName("LobbyScene/MainPanel/Logo"));
         Assert.Equal("Touch to start", Text("LobbyScene/MainPanel/Title"));
@@ -229,26 +230,7 @@ public class LobbyTests : GameTest
         Assert.Equal("재빠른 둘째 영웅.", Text("CHR_102/Root/Decription"));
         Do("click CHR_102/Root/Close_Btn");
         Assert.Null(Find("CHR_102"));
-    }
-
-    [Fact]
-    public void Language_RestartedBeforeTheLobby_KeepsTheChosenLanguage()
-    {
-        ToLobby();
-        Do("click " + MENU + "Option", "click " + ROW + "Home", "click " + LANG + "4", "click 4/Item/OkBtn");
-        Assert.True(RunUntil(() => Scene == "00.GameManagers" && Time.timeScale == 1f));
-        Boot();
-        ToOpening();
-        Assert.Equal("Skip", Text("OpeningScene/Skip/Label"));
-    }
-
-    [Fact]
-    public void Book_ReopenedItsLitDotStillFollowsThePage()
-    {
-        const string ICON = BOOK + "Scroll View/CHR_101";
-        ToLobby();
-        Do("click " + MENU + "Book", "drag " + ICON + " -600 0", "release " + ICON);
-        Do("click " + BOOK + "OpenShopLists/cancelButton", "click " + MENU + "Book");
+        Do("click " + BOOK + "OpenShopLists/cancelButton", "click " + MENU + "Book");  // reopened: back to page 0
         Assert.Equal(Color.white, Find(BOOK + "Root/0").GetComponent<UISprite>().color);
         Assert.Equal(Color.gray, Find(BOOK + "Root/1").GetComponent<UISprite>().color);
     }

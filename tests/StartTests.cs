@@ -117,6 +117,7 @@ public class StartTests : GameTest
         Assert.Equal("02.00.loadlobby", Scene);
         Do("wait 0.1");
         Assert.Equal("02.01.lobby", Scene);
+        Assert.NotNull(Find("LoadingTip"));  // kept by the scene's DontDestroyRegister
 
         List<string> seen = new List<string>();
         SceneSwitchManager.Instance.StartLoadScene(new List<SceneLoadStateInfo> {
@@ -213,5 +214,9 @@ public class StartTests : GameTest
         Assert.Equal("abc", name);
         data.SaveGameTime(new DateTime(2020, 1, 2, 3, 4, 5));
         Assert.Contains("Time=2020-01-02,03:04:05", system());
+        DateTime before = DateTime.Now.AddSeconds(-1);
+        data.SaveGameTime();
+        string now = system().Split('\n').Single(l => l.StartsWith("Time=")).Substring(5).Trim();
+        Assert.InRange(DateTime.ParseExact(now, "yyyy-MM-dd,HH:mm:ss", null), before, DateTime.Now);
     }
 }
