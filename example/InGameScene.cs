@@ -78,7 +78,7 @@ public static class InGameScene
         GameObject hud = Scenes.BuildOptionUI(true);
         UI_Option option = hud.GetComponent<UI_Option>();
         GameObject hudBtn = Kit.Button(hud.transform, "Button/HUD", "UI_BTN_OPTION");
-        On(hudBtn, option, "ClickHUD", hudBtn);
+        LobbyUtil.SetBtnEvent(hudBtn, new EventDelegate(option, "ClickHUD"), hudBtn);
 
         // Menu and its child controllers (they reach the menu through transform.parent).
         Transform ui = Kit.At(Kit.Path(null, "InGameUI"), 5000, 0).transform;
@@ -224,14 +224,7 @@ public static class InGameScene
     /// <summary>An effect prefab: SpawnManager spawns it by name from GamePrefabs/Effects (blank art here).</summary>
     static Transform Fx(string name) { return (Resources.Load(FX + name) as GameObject).transform; }
 
-    static void On(GameObject button, MonoBehaviour target, string method, Object arg)
-    {
-        EventDelegate ev = new EventDelegate(target, method);
-        ev.parameters[0].obj = arg;
-        EventDelegate.Add(button.GetComponent<UIButton>().onClick, ev);
-    }
-
     /// <summary>A close button wired in the Inspector: UIControl.DisableGameObject(popup).</summary>
-    static void Closer(GameObject button, UIControl control, Transform popup) { On(button, control, "DisableGameObject", popup.gameObject); }
+    static void Closer(GameObject button, UIControl control, Transform popup) { LobbyUtil.SetBtnEvent(button, new EventDelegate(control, "DisableGameObject"), popup.gameObject); }
     static void Closer(Transform button, UIControl control, Transform popup) { Closer(button.gameObject, control, popup); }
 }

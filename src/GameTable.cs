@@ -47,4 +47,18 @@ public class GameTable
         }
         return data;
     }
+
+    /// <summary>
+    /// Table/{name} 의 모든 데이터 줄을 TableData 로 읽는다 (Table_* 의 Load 가 쓴다).
+    /// </summary>
+    public static List<T> LoadRows<T>(string name) where T : new()
+    {
+        GameTable gameTable = new GameTable();
+        SingletonMono<UserData>.Instance.LoadGameTable(name, gameTable);
+
+        List<T> rows = new List<T>();
+        for (int i = 0; i < gameTable.table.Count; ++i)
+            rows.Add(gameTable.GetRowData<T>(i));
+        return rows;
+    }
 }

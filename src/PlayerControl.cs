@@ -21,17 +21,11 @@ public class PlayerControl : MonoBehaviour {
     public int damage;
     public float speed = 800f;
 
-    private Vector3 m_DragPosition;
     private Vector3 m_Direction = Vector3.zero;
     private bool m_bTouch = false;
     private bool m_bFly = false;
 
     public bool IsFly { get { return m_bFly; } }
-
-    public void SetDragPosition(Vector3 worldPos)
-    {
-        m_DragPosition = worldPos;
-    }
 
     public void DymmySetActive(bool active)
     {
@@ -62,10 +56,8 @@ public class PlayerControl : MonoBehaviour {
 
         Aim();
 
-        // 대기 위치를 떠나 PlayerManager 아래로 (월드 위치 유지).
-        Vector3 worldPos = transform.position;
+        // 대기 위치를 떠나 PlayerManager 아래로 (parent 는 월드 위치를 유지한다).
         transform.parent = m_Manager.transform;
-        transform.position = worldPos;
 
         m_bFly = true;
         Debug.Log(name + " launch " + m_Direction.x + "," + m_Direction.y + "," + m_Direction.z + " damage " + damage);
@@ -73,7 +65,7 @@ public class PlayerControl : MonoBehaviour {
 
     void Aim()
     {
-        m_Direction = (m_DragPosition - transform.position).normalized;
+        m_Direction = (m_Manager.m_DragPosition - transform.position).normalized;
         m_Dummy.transform.localRotation = DirectionRotation(m_Direction);
     }
 

@@ -63,7 +63,6 @@ public class PlayerManager : MonoBehaviour {
             control.m_Dummy = dummy;
             control.m_Model = model.transform;
             control.m_Manager = this;
-            control.SetDragPosition(m_DragPosition);
 
             m_Controls.Add(control);
             m_Displays.Add(display);
@@ -89,13 +88,11 @@ public class PlayerManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// 드래그 위치(이 오브젝트 기준 로컬)를 월드로 바꿔 두고 각 플레이어에 넘긴다.
+    /// 드래그 위치(이 오브젝트 기준 로컬)를 월드로 바꿔 둔다. 플레이어들이 이 위치를 조준한다.
     /// </summary>
     public void HitDragPostion(Vector3 pos)
     {
         m_DragPosition = pos + transform.position;
-        for (int i = 0; i < m_Controls.Count; i++)
-            m_Controls[i].SetDragPosition(m_DragPosition);
     }
 
     /// <summary>

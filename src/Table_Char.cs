@@ -22,13 +22,7 @@ public class Table_Char
     {
         pList.Clear();
 
-        GameTable gameTable = new GameTable();
-        SingletonMono<UserData>.Instance.LoadGameTable("char", gameTable);
-
-        for (int i = 0; i < gameTable.table.Count; ++i)
-        {
-            TableData_Char data = gameTable.GetRowData<TableData_Char>(i);
+        foreach (TableData_Char data in GameTable.LoadRows<TableData_Char>("char"))
             pList[data.ID] = data;
-        }
     }
 }

@@ -22,13 +22,7 @@ public class Table_Level
     {
         pDic.Clear();
 
-        GameTable gameTable = new GameTable();
-        SingletonMono<UserData>.Instance.LoadGameTable("level", gameTable);
-
-        for (int i = 0; i < gameTable.table.Count; ++i)
-        {
-            TableData_Level data = gameTable.GetRowData<TableData_Level>(i);
+        foreach (TableData_Level data in GameTable.LoadRows<TableData_Level>("level"))
             pDic[data.Level] = data;
-        }
     }
 }

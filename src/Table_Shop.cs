@@ -22,14 +22,8 @@ public class Table_Shop
     {
         pDic.Clear();
 
-        GameTable gameTable = new GameTable();
-        SingletonMono<UserData>.Instance.LoadGameTable("shop", gameTable);
-
-        for (int i = 0; i < gameTable.table.Count; ++i)
-        {
-            TableData_Shop data = gameTable.GetRowData<TableData_Shop>(i);
+        foreach (TableData_Shop data in GameTable.LoadRows<TableData_Shop>("shop"))
             pDic[data.ID] = data;
-        }
     }
 
     public List<TableData_Shop> GetItems(eSHOP_ITEM_TYPE type)

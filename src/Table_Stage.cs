@@ -22,13 +22,7 @@ public class Table_Stage
     {
         pdic.Clear();
 
-        GameTable gameTable = new GameTable();
-        SingletonMono<UserData>.Instance.LoadGameTable("stage", gameTable);
-
-        for (int i = 0; i < gameTable.table.Count; ++i)
-        {
-            TableData_Stage data = gameTable.GetRowData<TableData_Stage>(i);
+        foreach (TableData_Stage data in GameTable.LoadRows<TableData_Stage>("stage"))
             pdic[data.ID] = data;
-        }
     }
 }

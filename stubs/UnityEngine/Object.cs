@@ -173,11 +173,9 @@ namespace UnityEngine
             get { return m_Parent == null ? localPosition : m_Parent.position + localPosition; }
             set { localPosition = m_Parent == null ? value : value - m_Parent.position; }
         }
-        public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
         public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
 
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-        public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
             GameObject go = gameObject;
@@ -206,6 +204,5 @@ namespace UnityEngine
             }
             return cur;
         }
-        public Transform Find(string path) { return FindChild(path); }
     }
 }
