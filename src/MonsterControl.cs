@@ -72,8 +72,6 @@ public class MonsterControl : MonoBehaviour {
         userInfo.AddStr("currentexp", currentExp.ToString());
         userInfo.AddStr("level", level.ToString());
         UserData.Instance.SaveGameData();
-        // 계정 캐시도 맞춘다 (상점 구매가 캐시를 세이브에 다시 쓴다)
-        LobbyMain.m_pOption.UpdateJsonData();
 
         if (level > startLevel)
             GameEventController.Instance.LevelUpComplete(startLevel, level - startLevel);

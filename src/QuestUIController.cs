@@ -175,7 +175,6 @@ public class QuestUIController : MonoBehaviour
         System.DateTime finishtime = System.DateTime.Parse(questData.Str("questfinishtime"));
         while (true)
         {
-            // A quest ended elsewhere also stops the countdown here.
             if (questData.Str("isquest").Equals("false"))
             {
                 QuestTimeOver();
@@ -237,6 +236,7 @@ public class QuestUIController : MonoBehaviour
 
         transform.parent.GetComponent<MenuUIController>().RefreshUI();
         SoundMng.GetIns.PlaySFX(SoundMng.List.QUEST_COMPLETE);
+        StopCoroutine(refreshrewardtime);
         EndQuest();
     }
 

@@ -514,6 +514,7 @@ public class UI_Option : MonoBehaviour
     void ClickShopItem(GameObject _obj)
     {
         Debug.Log("ClickShopItem");
+        UpdateJsonData();
 
         int i32 = int.Parse(_obj.name);
         TableData_Shop Temp = Table_Shop.Getins.pDic[i32];
@@ -853,6 +854,7 @@ public class UI_Option : MonoBehaviour
     public void CilicItemOk(GameObject _obj)
     {
         Debug.Log("CilicItemOk");
+        UpdateJsonData();
         int _id = int.Parse(_obj.name);
         TableData_Shop ShopItem = Table_Shop.Getins.pDic[_id];
 

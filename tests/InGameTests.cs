@@ -274,8 +274,13 @@ public class InGameTests : InGameTest
         Assert.Equal(new[] { "ICON_CHIP", "x10" }, new[] { SpriteName(Q + "Popup/RewardSprite"), Text(Q + "Popup/RewardCount") });
         Assert.Equal("110", Money("chipcount"));
         Assert.Equal("false", Saved("InGame").Dic("Quest").Str("isquest"));
+        Do("wait 1.1");
+        Assert.True(Shown(Q + "Popup"));  // stays until its OK
+        Do("click " + Q + "Popup/Complete");
+        Assert.False(Shown(Q + "Popup"));
+        Assert.Equal("110", Money("chipcount"));
 
-        Do("wait 9.5");  // nextquestwaits[1] = 10 s
+        Do("wait 8.4");  // nextquestwaits[1] = 10 s
         Assert.False(Shown(Q + "Icon"));
         Assert.True(RunUntil(() => Shown(Q + "Icon"), 2));
         Assert.Equal(new[] { "0/1", "열쇠 1개 모으기" }, new[] { Text(Q + "Icon/Count"), Text(Q + "Icon/Description") });
@@ -320,7 +325,7 @@ public class InGameTests : InGameTest
     }
 
     [Fact]
-    public void Buff_SpendsOneGreysOutBuffsItsPlayerForTwentySeconds_WithNoStockOpensTheItemShop_ThePurchaseKeepsKillExp()
+    public void Buff_SpendsOneGreysOutBuffsItsPlayerForTwentySeconds_WithNoStockOpensTheItemShop_ThePurchaseKeepsKillExpAndTheSpentMapae()
     {
         const string CHOSUN = M + "Buff/chosunButton";
         ToInGame();
@@ -339,13 +344,14 @@ public class InGameTests : InGameTest
         Assert.Equal(Color.white, Tint(CHOSUN + "/buffSprite"));
         Assert.False(Active(Player(0), "BuffEffect(Clone)"));
         Kill(Monsters()[0]);  // two on its path: 6 exp
+        Do("click " + M + "mapaeSprite");  // 1 -> 0
 
         Do("click " + CHOSUN);
         Assert.True(Shown("UI_Option/UI_PopupOption/Scroll View/601"));
         Do("click UI_Option/UI_PopupOption/Scroll View/601", "click 601/Item/OkBtn", "click UI_Option/UI_PopupOption/OpenShopLists/cancelButton");
         Assert.False(Shown("UI_Option/UI_PopupOption"));
         Assert.False(Shown(CHOSUN + "/emptySprite"));
-        Assert.Equal(new[] { "1", "6" }, new[] { Info("level"), Info("currentexp") });  // the kill's exp survives the purchase
+        Assert.Equal(new[] { "1", "6", "1", "0" }, new[] { Info("level"), Info("currentexp"), Info("chosun"), Info("mapae") });  // the kill's exp and the spent mapae survive the purchase
     }
 
     [Fact]
