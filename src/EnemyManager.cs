@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 /// <summary>
 /// Spawns this stage's monsters from per-map tables, tracks the living ones and ends the stage when
-/// the tracked list empties.
+/// the tracked list empties and no spawns are left.
 /// </summary>
 public class EnemyManager : MonoBehaviour {
     public enum Monster { normal = 0, respawnenemy = 1, eventmonster = 3 } // SpawnManager.SpawnType 과 값을 맞춘다.
@@ -178,14 +178,19 @@ public class EnemyManager : MonoBehaviour {
     }
 
     /// <summary>
+    /// AutoCreateMonster 가 아직 생성할 몬스터 수
+    /// </summary>
+    int monsterCount = 0;
+
+    /// <summary>
     /// 생성위치 랜덤으로
     /// </summary>
     /// <returns></returns>
     IEnumerator AutoCreateMonster()
     {
-        // Works on a local copy, so maxCreateMonsters itself stays unchanged, and spawns one
+        // Counts down in monsterCount, so maxCreateMonsters itself stays unchanged, and spawns one
         // monster every createTime seconds.
-        int monsterCount = maxCreateMonsters;
+        monsterCount = maxCreateMonsters;
         while (monsterCount > 0)
         {
             yield return new WaitForSeconds(createTime);
@@ -218,9 +223,8 @@ public class EnemyManager : MonoBehaviour {
     {
 		creadtedMonsters.Remove (mons);
 
-        // Completion fires as soon as the list empties, even if AutoCreateMonster still has spawns
-        // to make.
-        if (0 >= creadtedMonsters.Count)
+        // Completion fires when the list empties and AutoCreateMonster has no spawns left to make.
+        if (0 >= creadtedMonsters.Count && 0 >= monsterCount)
         {
             SingletonMono<GameEventController>.Instance.CompleteStageEvent(transform, StageClearData.StateClearType.Complete);
         }

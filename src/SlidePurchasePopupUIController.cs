@@ -186,10 +186,9 @@ public class SlidePurchasePopupUIController : MonoBehaviour {
                 count = int.Parse(UserData.Instance.gameData.Dic(getinfos[0]).Str(getinfos[1]));
                 count++;
                 UserData.Instance.gameData.Dic(getinfos[0]).AddStr(getinfos[1], count.ToString());
-
-                UserData.Instance.SaveGameData();
-                transform.parent.GetComponent<MenuUIController>().RefreshUI();
             }            
+            UserData.Instance.SaveGameData();
+            transform.parent.GetComponent<MenuUIController>().RefreshUI();
             if (pruchasePopupTable[tableIndex, "getspritename"].Contains("RESPAWN"))
             {
                 // Respawn offers spawn 8 monsters per row index, e.g. row 4 gives 32.

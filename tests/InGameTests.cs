@@ -40,12 +40,12 @@ public abstract class InGameTest : GameTest
         Assert.True(RunUntil(() => !monster.gameObject.activeSelf, 2), "monster not killed");
     }
 
-    /// <summary>All through both boxes (3 monsters each), EnemyManager's 6 made by 12 s, then All kills the 12.</summary>
-    protected void ClearTheField()
+    /// <summary>All through both boxes (3 monsters each), EnemyManager's 6 made by 12 s, then All kills the 12 (or those left).</summary>
+    protected void ClearTheField(int left = 12)
     {
         Launch("AllButton");
         RunTo(12.1f);
-        Assert.Equal(12, Monsters().Length);
+        Assert.Equal(left, Monsters().Length);
         Launch("AllButton");
         Assert.True(RunUntil(() => Monsters().Length == 0, 2), "field not cleared");
     }
@@ -210,10 +210,15 @@ public class InGameTests : InGameTest
     }
 
     [Fact]
-    public void MonsterDeath_RemovesAndDespawns_CountsForMissionQuestAndExp_EmptyFieldClearsTheStage()
+    public void MonsterDeath_RemovesAndDespawns_CountsForMissionQuestAndExp_EmptyFieldClearsTheStageOnceNoSpawnsAreLeft()
     {
         ToInGame();
-        ClearTheField();
+        RunTo(2.1f);
+        Do("click " + M + "sotangSprite", "wait 1.1");  // the one monster dies; EnemyManager still has 5 to make
+        Assert.Empty(Monsters());
+        Assert.False(Shown(M + "GameClear"));
+        ClearTheField(10);  // the first All, at 3.2 s, also meets EnemyManager's second on its way
+        Assert.Empty(Host.Errors);
         Assert.Empty(Find("Field/EnemyManager").GetComponent<EnemyManager>().creadtedMonsters);
         Assert.DoesNotContain(Find("Field/HPCanvas").transform.Cast<Transform>(), l => l.gameObject.activeSelf);
         Assert.True(Shown(M + "Mission/ClearPopup"));
@@ -387,7 +392,9 @@ public class InGameTests : InGameTest
 
         Assert.True(RunUntil(() => Shown(S + "Offer"), 20));  // respawnenemy01: 5 < monsters < 20
         Assert.Equal("ICON_RESPAWN_01", SpriteName(S + "Offer/Get"));
-        Do("click " + S + "Offer", "click " + S + "MessageTwo/OK", "wait 0.5");
+        Do("click " + S + "Offer", "click " + S + "MessageTwo/OK");
+        Assert.Equal("75", Text(TOP + "PieceLabel"));
+        Do("wait 0.5");
         Assert.InRange(Monsters("respawnenemy").Length, 6, 18);
         Do("wait 1");
         Assert.Equal(8 * 3, Monsters("respawnenemy").Length);
