@@ -56,6 +56,15 @@ public class OpeningScene : MonoBehaviour
     {
         Debug.Log("PlayAction");
         m_pActions[m_iCurIndex].gameObject.SetActive(false);
+        // The next line starts when this one ends (after a tap's hand-off it is only started again in
+        // the same frame); after the last line the lobby loads.
+        if (++m_iCurIndex < m_pActions.Length)
+        {
+            m_pActions[m_iCurIndex].gameObject.SetActive(true);
+            m_pActions[m_iCurIndex].Init(new EventDelegate(this, "PlayAction"), PlayAction);
+        }
+        else
+            ClickNextScene();
     }
 
 

@@ -338,10 +338,12 @@ public class UserData : SingletonMono<UserData>
 
     /// <summary>
     /// The first CSV row is moved into fieldNames and removed from the table, so the table must
-    /// have at least one row or table[0] throws.
+    /// have at least one row or table[0] throws. A GameTable already loaded is left as it is.
     /// </summary>
     public void LoadGameTable(string filePath, GameTable gametable)
     {
+        if (gametable.fieldNames.Count > 0)
+            return;
         LoadGameTable(filePath, gametable.table);
         gametable.fieldNames.Add(gametable.table[0]);
         gametable.table.RemoveAt(0);

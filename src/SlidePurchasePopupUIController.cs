@@ -143,6 +143,8 @@ public class SlidePurchasePopupUIController : MonoBehaviour {
 
     public void OnPressPurchasePopup()
     {
+        // Keeps the row shown in the dialog; OK buys this row even after the loop has moved on.
+        userPressTableIndex = tableIndex;
         transform.parent.GetComponent<MenuUIController>().uiControl.EnableGameObject(messageTwoBtn.gameObject);
         for (int i = 0; i < atlas.Count; i++)
         {
@@ -166,9 +168,6 @@ public class SlidePurchasePopupUIController : MonoBehaviour {
 
     public void PurchasePopupOkButton()
     {
-        // Keeps the row taken at the moment OK is pressed.
-        userPressTableIndex = tableIndex;
-
         // needgamedata and getgamedata use "Section.key"; the cost is taken only if the balance
         // stays at or above zero.
         string[] needgems = pruchasePopupTable[userPressTableIndex, "needgamedata"].Split('.');
@@ -189,10 +188,10 @@ public class SlidePurchasePopupUIController : MonoBehaviour {
             }            
             UserData.Instance.SaveGameData();
             transform.parent.GetComponent<MenuUIController>().RefreshUI();
-            if (pruchasePopupTable[tableIndex, "getspritename"].Contains("RESPAWN"))
+            if (pruchasePopupTable[userPressTableIndex, "getspritename"].Contains("RESPAWN"))
             {
                 // Respawn offers spawn 8 monsters per row index, e.g. row 4 gives 32.
-                StartCoroutine(AddMonster(8 * tableIndex));
+                StartCoroutine(AddMonster(8 * userPressTableIndex));
             }
         }
         else

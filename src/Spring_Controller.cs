@@ -41,8 +41,8 @@ public class Spring_Controller : MonoBehaviour {
 
 		m_pCollback = _cb;
 		 // Preloads a drag of _fstartPage pages so the release below lands there, e.g. start 2
-		 // gives move -1000 scaled, page 2.
-		 m_fMove= -(PAGE_SIZE * LobbyMain.m_ScrRes.x);
+		 // gives move -1000, page 2 (PAGE_SIZE units, into which ScrollDreg scales each drag).
+		 m_fMove= -PAGE_SIZE;
 		 m_fMove*= _fstartPage;
 		 Debug.Log(m_fMove);
 		 // A null object with false acts as a release, so the snap and callback run at once.

@@ -480,6 +480,7 @@ public class UI_Option : MonoBehaviour
                         GameObject obj = new GameObject();
                         obj.name = TempData.ID.ToString();
                         ClickShopItem(obj);
+                        Destroy(obj);
                     }
                     break;
                 case "Vip":
@@ -1451,7 +1452,7 @@ public class UI_Option : MonoBehaviour
                             {
                                 _Page++;
                                 IconCount = 0;
-                                if (Table_Char.Getins.pList.Count > _Index)
+                                if (_idList.Count > _Index)
                                 {
                                     bookSpot = GameObject.Instantiate(spot) as GameObject;
                                     bookSpot.SetActive(true);
@@ -1472,7 +1473,8 @@ public class UI_Option : MonoBehaviour
                         Spring_Controller bookSpring = ScrollView.GetComponent<Spring_Controller>();
                         if (bookSpring == null)
                             bookSpring = ScrollView.AddComponent<Spring_Controller>();
-                        bookSpring.Init(ListenerList, DragBookPage, _Page,0);                       
+                        // A partly filled last page counts as a page.
+                        bookSpring.Init(ListenerList, DragBookPage, IconCount > 0 ? _Page + 1 : _Page,0);                       
                         Temp.transform.FindChild("Root").localPosition = new Vector3(-m_pBookSpotList[m_pBookSpotList.Count-1].transform.localPosition.x / 2, -486, 0);
                     }
                     break;

@@ -385,9 +385,11 @@ public class InGameTests : InGameTest
         Assert.Equal(new[] { "ICON_MAPAE", "ICON_CHIP", "x20" }, new[] { SpriteName(S + "MessageTwo/getitem"), SpriteName(S + "MessageTwo/needitem"), Text(S + "MessageTwo/needlabel") });
         Do("click " + S + "MessageTwo/Cancel");
         Assert.False(Shown(S + "MessageTwo"));
-        Do("click " + S + "Offer", "click " + S + "MessageTwo/OK");
-        Assert.False(Shown(S + "Offer") || Shown(S + "MessageTwo"));
-        Assert.Equal(new[] { "80", "1" }, new[] { Money("chipcount"), Info("mapae") });
+        Do("click " + S + "Offer", "wait 12.5");  // OK after the offer slid out and the loop moved on
+        Assert.False(Shown(S + "Offer"));
+        Do("click " + S + "MessageTwo/OK");
+        Assert.False(Shown(S + "MessageTwo"));
+        Assert.Equal(new[] { "80", "1", "1", "10" }, new[] { Money("chipcount"), Info("mapae"), Info("sotang"), Money("beadcount") });
         Assert.Equal("x1", Text(M + "mapaeSprite/Label"));
 
         Assert.True(RunUntil(() => Shown(S + "Offer"), 20));  // respawnenemy01: 5 < monsters < 20

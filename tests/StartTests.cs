@@ -76,13 +76,15 @@ public class StartTests : GameTest
     }
 
     [Fact]
-    public void Opening_LineTweenEndHidesTheLine_OpeningSkipFlagGoesStraightToLobby()
+    public void Opening_LineTweenEndStartsTheNextLine_TheLastLoadsTheLobby_OpeningSkipFlagGoesStraightToLobby()
     {
         ToOpening();
         Do("wait 4.5");
         Assert.True(Shown("OpeningScene/Line0"));
         Do("wait 1");
         Assert.False(Shown("OpeningScene/Line0"));
+        Assert.NotEqual("", Text("OpeningScene/Line1/Text"));
+        Assert.True(RunUntil(() => Scene == "02.01.lobby", 10.5f));
 
         Boot();
         LobbyMain.m_bOpeningSkip = true;
