@@ -194,7 +194,7 @@ public class EnemyManager : MonoBehaviour {
         while (monsterCount > 0)
         {
             yield return new WaitForSeconds(createTime);
-            AddMonster(0);
+            AddMonster((int)Monster.normal);
             monsterCount--;
         }
     }

@@ -93,7 +93,7 @@ public class PlayerButtonController : MonoBehaviour {
         int index = GetPlayerIndex(go.name);
         // The all button is ignored while any single character button is not idle, so the two
         // input modes never mix.
-        if (index == 3 && !IsAllButton())
+        if (index == (int)PlayerButtonIndex.All && !IsAllButton())
             return;
 
         if (state)
@@ -102,7 +102,7 @@ public class PlayerButtonController : MonoBehaviour {
 
             // All button sets the count to 3 outright, so a later coin charge takes three coins
             // even if fewer players exist.
-            if (index == 3)
+            if (index == (int)PlayerButtonIndex.All)
                 playingPlayerCount = 3;
             else
                 playingPlayerCount += 1;
@@ -252,7 +252,7 @@ public class PlayerButtonController : MonoBehaviour {
         if (menuUIController.useMapaeItem == false)
         {
             int decreasecount = int.Parse(moneyMenu.Str("coincount"));
-            if (activebutton == 3)
+            if (activebutton == (int)PlayerButtonIndex.All)
                 decreasecount -= playingPlayerCount;
             else
                 decreasecount -= 1;

@@ -164,7 +164,7 @@ public class QuestUIController : MonoBehaviour
         while (count > 0)
         {
             yield return new WaitForSeconds(Random.Range(5.0f, 20.0f));
-            GameEventController.Instance.AddMonster(3);
+            GameEventController.Instance.AddMonster((int)EnemyManager.Monster.eventmonster);
             count--;
         }
     }
