@@ -278,7 +278,7 @@ public class MenuUIController : MonoBehaviour {
 
     // 레벨업 보상에 대한 처리.
     public void OnPressLevelUpComplete() {
-        uiControl.GetComponent<UIControl>().DisableGameObject(levelUPSprite.gameObject);
+        uiControl.DisableGameObject(levelUPSprite.gameObject);
     }
 
     // 플레이어 레벨 연산 및 보상 처리.
@@ -306,7 +306,7 @@ public class MenuUIController : MonoBehaviour {
                 tempData.AddStr(path[1], addcount.ToString());
                 RefreshUIMoneyMenu();
 
-                uiControl.GetComponent<UIControl>().EnableGameObject(levelUPSprite.gameObject);
+                uiControl.EnableGameObject(levelUPSprite.gameObject);
 
                 SoundMng.GetIns.PlaySFX(11);
                 yield return new WaitForSeconds(1.0f);

@@ -264,7 +264,7 @@ public class QuestUIController : MonoBehaviour
 
         questCount = 0;
         // Reset before NextQuest, whose coroutine only starts a new quest when isquest is "false".
-        questData.AddStr("questcount", (0).ToString());
+        questData.AddStr("questcount", "0");
         questData.AddStr("isquest", "false");
         UserData.Instance.SaveGameData();
         NextQuest();

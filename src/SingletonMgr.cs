@@ -375,7 +375,7 @@ public class UserData : SingletonMono<UserData>
         if (table.Count == 0)
         {
             System.Collections.Generic.List<string> l = new System.Collections.Generic.List<string>();
-            l.Add((string)lineName);
+            l.Add(lineName);
             localsz.Length = 0;
             reader.LoadFromFileCondition(localsz.AppendFormat("LocalData/Common/Table/{0}", filePath).ToString(), table, l);
         }

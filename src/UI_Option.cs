@@ -360,7 +360,7 @@ public class UI_Option : MonoBehaviour
                 GameObject icon = Instantiate(Resources.Load(m_data.IconPrefabRes)) as GameObject;
                 icon.transform.parent = temp.transform;
                 icon.transform.localScale = Vector3.one;
-                icon.transform.localPosition = new Vector3(-235, 00, 0);
+                icon.transform.localPosition = new Vector3(-235, 0, 0);
                 temp.transform.FindChild("Icon").gameObject.SetActive(false);
             }
             else
@@ -368,7 +368,7 @@ public class UI_Option : MonoBehaviour
                 temp.transform.FindChild("Icon").GetComponent<UISprite>().spriteName = m_data.Iconres;
                 UISprite dt = temp.transform.FindChild("Icon").GetComponent<UISprite>();
                 dt.MakePixelPerfect();
-                float width = ((float)dt.GetAtlasSprite().width / (float)dt.GetAtlasSprite().height);
+                float width = (float)dt.GetAtlasSprite().width / dt.GetAtlasSprite().height;
                 dt.SetDimensions((int)(iconSize * width), (int)iconSize);
                 Debug.Log(m_data.ID.ToString() + "_" + ((int)width).ToString() + "_" + dt.localSize.ToString());
             }
@@ -945,7 +945,7 @@ public class UI_Option : MonoBehaviour
     public void ClickTrancelateOk(GameObject _obj)
     {
         Debug.Log((eString_Trancelate)int.Parse(_obj.name));
-        LobbyMain.eTrancelate = (eString_Trancelate)System.Enum.Parse(typeof(eString_Trancelate), ((eString_Trancelate)int.Parse(_obj.name)).ToString());
+        LobbyMain.eTrancelate = (eString_Trancelate)int.Parse(_obj.name);
         SingletonMono<UserData>.Instance.gameData.Dic("ini").AddStr("language", LobbyMain.eTrancelate.ToString());
         SingletonMono<UserData>.Instance.SaveGameData();
         Destroy(_obj);
@@ -1429,17 +1429,15 @@ public class UI_Option : MonoBehaviour
                         //icon set
                         for (int i = 0; i < _idList.Count; ++i)
                         {
-                            GameObject Temp2 = null;
-
-                            Temp2 = GameObject.Instantiate(res) as GameObject;
+                            GameObject Temp2 = GameObject.Instantiate(res) as GameObject;
                             Temp2.SetActive(true);
                             Temp2.name = _chapChar[i] + "_" + _idList[i].ToString();
                             Temp2.transform.parent = ScrollView.transform;
                             Temp2.transform.localScale = Vector3.one;
 
-                            float iconCountX = -324 + ((314) * (IconCount % 3));
-                            float iconCountY = (+530) - ((270) * (IconCount / 3));
-                            iconCountX += (_Page * 1080);
+                            float iconCountX = -324 + 314 * (IconCount % 3);
+                            float iconCountY = 530 - 270 * (IconCount / 3);
+                            iconCountX += _Page * 1080;
                             Temp2.transform.localPosition = new Vector3(iconCountX, iconCountY, 0);
 
                             Temp2.transform.FindChild("Icon").GetComponent<UISprite>().spriteName = _resNameList[i];
