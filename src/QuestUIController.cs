@@ -221,10 +221,10 @@ public class QuestUIController : MonoBehaviour
     private void QuestComplete()
     {
         //reward
-        string[] rporpsname = questTable["savegamedata"].Split('.');
-        JFxData userRewarddata = UserData.Instance.gameData.Dic(rporpsname[0]);
-        int count = int.Parse(userRewarddata.Str(rporpsname[1])) + int.Parse(questTable["rewardcount"]);
-        userRewarddata.AddStr(rporpsname[1], count.ToString());
+        string[] rewardpath = questTable["savegamedata"].Split('.');
+        JFxData userRewarddata = UserData.Instance.gameData.Dic(rewardpath[0]);
+        int count = int.Parse(userRewarddata.Str(rewardpath[1])) + int.Parse(questTable["rewardcount"]);
+        userRewarddata.AddStr(rewardpath[1], count.ToString());
         UserData.Instance.SaveGameData();
 
         questMenuIconRoot.gameObject.SetActive(false);

@@ -19,10 +19,10 @@ public class Spring_Controller : MonoBehaviour {
 	CBFuncToObject m_pCollback = null;
 
 	/// <summary>
-	/// Resets state, hooks press and drag on every listener, then snaps to _fstartPage; _MaxPage
+	/// Resets state, hooks press and drag on every listener, then snaps to _startPage; _MaxPage
 	/// should not exceed the listener count.
 	/// </summary>
-	public void Init(List<UIEventListener> _p,CBFuncToObject _cb,int _MaxPage ,int _fstartPage = 0)
+	public void Init(List<UIEventListener> _p,CBFuncToObject _cb,int _MaxPage ,int _startPage = 0)
 	{
 		m_fMove = 0;
 		m_iPage = 0;
@@ -40,10 +40,10 @@ public class Spring_Controller : MonoBehaviour {
 		m_iMaxPage = _MaxPage;
 
 		m_pCollback = _cb;
-		 // Preloads a drag of _fstartPage pages so the release below lands there, e.g. start 2
+		 // Preloads a drag of _startPage pages so the release below lands there, e.g. start 2
 		 // gives move -1000, page 2 (PAGE_SIZE units, into which ScrollDreg scales each drag).
 		 m_fMove= -PAGE_SIZE;
-		 m_fMove*= _fstartPage;
+		 m_fMove*= _startPage;
 		 Debug.Log(m_fMove);
 		 // A null object with false acts as a release, so the snap and callback run at once.
 		 ScrollPress(null,false);

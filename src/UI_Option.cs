@@ -380,29 +380,29 @@ public class UI_Option : MonoBehaviour
             GameObject MoneyLabel = temp.transform.FindChild("PriceLabel").gameObject;
             ChipIcon.SetActive(false);
 
-            string s = string.Empty;
-            int i32 = 0;
+            string priceText = string.Empty;
+            int price = 0;
 
-            LobbyUtil.GetPrice(m_data.ID, ref s, ref i32);
+            LobbyUtil.GetPrice(m_data.ID, ref priceText, ref price);
 
             if (m_data.money > 0)
             {
                 MoneyIcon.SetActive(false);
-                MoneyLabel.GetComponent<UILabel>().text = s;
-                temp.transform.FindChild("Price").GetComponent<UILabel>().text = i32.ToString();
+                MoneyLabel.GetComponent<UILabel>().text = priceText;
+                temp.transform.FindChild("Price").GetComponent<UILabel>().text = price.ToString();
             }
             else if (m_data.money_bead > 0)
             {
                 MoneyLabel.SetActive(false);
                 MoneyIcon.SetActive(true);
-                temp.transform.FindChild("Price").GetComponent<UILabel>().text = i32.ToString();
+                temp.transform.FindChild("Price").GetComponent<UILabel>().text = price.ToString();
             }
             else
             {
                 MoneyIcon.SetActive(false);
                 ChipIcon.SetActive(true);
                 MoneyLabel.SetActive(false);
-                temp.transform.FindChild("Price").GetComponent<UILabel>().text = i32.ToString();
+                temp.transform.FindChild("Price").GetComponent<UILabel>().text = price.ToString();
             }
 
             m_ListItems.Add(temp);
@@ -517,8 +517,8 @@ public class UI_Option : MonoBehaviour
         Debug.Log("ClickShopItem");
         UpdateJsonData();
 
-        int i32 = int.Parse(_obj.name);
-        TableData_Shop Temp = Table_Shop.Getins.pDic[i32];
+        int shopId = int.Parse(_obj.name);
+        TableData_Shop Temp = Table_Shop.Getins.pDic[shopId];
         GameObject ExitItemBox = null;
 
         switch (Temp.type)
@@ -537,10 +537,10 @@ public class UI_Option : MonoBehaviour
                     Destroy(ExitItemBox);
                 }
 
-                string str = string.Empty;
-                int i = 0;
+                string priceText = string.Empty;
+                int price = 0;
 
-                LobbyUtil.GetPrice(i32, ref str, ref i);
+                LobbyUtil.GetPrice(shopId, ref priceText, ref price);
 
                 if (Temp.coin + LobbyMain.m_pAcount.coincount > LobbyMain.m_pAcount.coinmax)
                 {
@@ -557,7 +557,7 @@ public class UI_Option : MonoBehaviour
                 else if (Temp.money > 0)
                 {
                     ExitItemBox = GameObject.Instantiate(Resources.Load(@"GamePrefabs/UI/UI_PopupTwoBtn")) as GameObject;
-                    ExitItemBox.name = i32.ToString();
+                    ExitItemBox.name = shopId.ToString();
                     GameObject Btn = ExitItemBox.transform.FindChild(@"Item/OkBtn").gameObject;
 
                     if(LobbyMain.ePlatform == ePlatform.EDITOR)
@@ -584,7 +584,7 @@ public class UI_Option : MonoBehaviour
                     if (Temp.money_chip != 0 && Temp.money_chip > LobbyMain.m_pAcount.chipcount)
                     {
                         ExitItemBox = GameObject.Instantiate(Resources.Load(@"GamePrefabs/UI/UI_PopupOneBtn")) as GameObject;
-                        ExitItemBox.name = i32.ToString();
+                        ExitItemBox.name = shopId.ToString();
                         GameObject Btn = ExitItemBox.transform.FindChild(@"Item/OkBtn").gameObject;
                         LobbyUtil.SetBtnEvent(Btn, new EventDelegate(this, "ClickItemCencel"), ExitItemBox);
                         ExitItemBox.transform.FindChild(@"Item/TitleLabel").GetComponent<UILabel>().text = Table_String.Getins.GetString(1001);
@@ -595,7 +595,7 @@ public class UI_Option : MonoBehaviour
                     else if (Temp.money_bead != 0 && Temp.money_bead > LobbyMain.m_pAcount.beadcount)
                     {
                         ExitItemBox = GameObject.Instantiate(Resources.Load(@"GamePrefabs/UI/UI_PopupOneBtn")) as GameObject;
-                        ExitItemBox.name = i32.ToString();
+                        ExitItemBox.name = shopId.ToString();
                         GameObject Btn = ExitItemBox.transform.FindChild(@"Item/OkBtn").gameObject;
                         LobbyUtil.SetBtnEvent(Btn, new EventDelegate(this, "ClickItemCencel"), ExitItemBox);
                         ExitItemBox.transform.FindChild(@"Item/TitleLabel").GetComponent<UILabel>().text = Table_String.Getins.GetString(1001);
@@ -605,7 +605,7 @@ public class UI_Option : MonoBehaviour
                     }
 
                     ExitItemBox = GameObject.Instantiate(Resources.Load(@"GamePrefabs/UI/UI_PopupTwoBtn")) as GameObject;
-                    ExitItemBox.name = i32.ToString();
+                    ExitItemBox.name = shopId.ToString();
                     GameObject Btn2 = ExitItemBox.transform.FindChild(@"Item/OkBtn").gameObject;
                     LobbyUtil.SetBtnEvent(Btn2, new EventDelegate(this, "CilicItemOk"), ExitItemBox);
                     ExitItemBox.transform.FindChild(@"Item/OkBtn/label").GetComponent<UILabel>().text = Table_String.Getins.GetString(1003);
@@ -688,8 +688,8 @@ public class UI_Option : MonoBehaviour
         Debug.Log(TempData.JsonIndex + weaponStr);
         GameTable pGameTable = new GameTable();
         string str = SingletonMono<UtilityMethod>.Instance.Format("Player/{0}", TempData.JsonIndex + weaponStr);
-        int i32 = Mathf.Clamp(LobbyMain.m_pAcount.level + 1, 1, LobbyMain.m_iMaxLevel);
-        SingletonMono<UserData>.Instance.LoadGameTable(str, pGameTable, i32.ToString());
+        int level = Mathf.Clamp(LobbyMain.m_pAcount.level + 1, 1, LobbyMain.m_iMaxLevel);
+        SingletonMono<UserData>.Instance.LoadGameTable(str, pGameTable, level.ToString());
 
         int lvIndex = int.Parse(pGameTable["lv"]);
         int Hp = int.Parse(pGameTable["hp"]);
